@@ -13,12 +13,21 @@ namespace KGnPlaudServer
         /// </summary>
         public static void Main(string[] args)
         {
-            var host = new ServiceHost(typeof(ServidorKGnPlaud));
-            host.AddServiceEndpoint(typeof(IKGnPlaudWCF), new NetTcpBinding(SecurityMode.None),
-                "net.tcp://" + args[0] + ":" + args[1] + "/IKGnPlaudWCF");
-            host.Open();
-            Console.WriteLine("Escuchando en net.tcp://" + args[0] + ":" + args[1] + "/IKGnPlaudWCF");
+            AbrirServidor(args[0], args[1]);
             Thread.Sleep(Timeout.Infinite);
+        }
+
+        /// <summary>
+        /// Opens the service at net.tcp://{pStHost}:{pStPuerto}/IKGnPlaudWCF.
+        /// </summary>
+        public static ServiceHost AbrirServidor(string pStHost, string pStPuerto)
+        {
+            string direccion = "net.tcp://" + pStHost + ":" + pStPuerto + "/IKGnPlaudWCF";
+            var host = new ServiceHost(typeof(ServidorKGnPlaud));
+            host.AddServiceEndpoint(typeof(IKGnPlaudWCF), new NetTcpBinding(SecurityMode.None), direccion);
+            host.Open();
+            Console.WriteLine("Escuchando en " + direccion);
+            return host;
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using KGnPlaudBD;
-using KGnPlaudBD.ServiceReference;
 using KGnPlaudServer;
 using Xunit;
 
@@ -24,21 +23,12 @@ namespace KGnPlaudBD.Tests
             listener.Start();
             g_puerto = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            g_host = AbrirServidor();
+            g_host = Program.AbrirServidor("127.0.0.1", g_puerto.ToString());
         }
 
         public void Dispose()
         {
             g_host.Abort();
-        }
-
-        private ServiceHost AbrirServidor()
-        {
-            var host = new ServiceHost(typeof(ServidorKGnPlaud));
-            host.AddServiceEndpoint(typeof(IKGnPlaudWCF), new NetTcpBinding(SecurityMode.None),
-                "net.tcp://127.0.0.1:" + g_puerto + "/IKGnPlaudWCF");
-            host.Open();
-            return host;
         }
 
         /// <summary>
@@ -47,7 +37,7 @@ namespace KGnPlaudBD.Tests
         private void ReiniciarServidor()
         {
             g_host.Close();
-            g_host = AbrirServidor();
+            g_host = Program.AbrirServidor("127.0.0.1", g_puerto.ToString());
         }
 
         private KGnPlaud Conectar(string pStUsuario, out int pReturn, out object pDataOUT, out string pStError)
