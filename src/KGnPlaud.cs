@@ -51,9 +51,6 @@ namespace KGnPlaudBD
             object oReturn;
             try
             {
-                // Only one retry is made. If the retry in the CommunicationException or
-                // TimeoutException handler fails again, the exception escapes that catch uncaught
-                // and is not converted to a COMException.
                 oReturn = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (oReturn == null)
                 {
@@ -67,36 +64,20 @@ namespace KGnPlaudBD
             catch (FaultException f)
             {
                 // FaultException derives from CommunicationException, so it must be caught first.
-                // Otherwise a service-side error would trigger a reconnect and resend.
+                // Otherwise a service-side error would trigger a reconnect.
                 throw new COMException(f.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex1)
+            catch (System.ServiceModel.CommunicationException ex)
             {
-                // The channel is rebuilt and the session logged in again before the identical
-                // request is sent once more.
+                // The server may already have applied the delta, so it is not sent again: the
+                // channel is rebuilt and logged in again for the next call, and the failure reported.
                 InicializaServer();
-                oReturn = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (oReturn == null)
-                {
-                    return DBNull.Value;
-                }
-                else
-                {
-                    return oReturn;
-                }
+                throw new COMException(ex.GetType().FullName + Message);
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
                 InicializaServer();
-                oReturn = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (oReturn == null)
-                {
-                    return DBNull.Value;
-                }
-                else
-                {
-                    return oReturn;
-                }
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -544,27 +525,15 @@ namespace KGnPlaudBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                // Reconnects and repeats the SQL once. The statement may then run twice if the
-                // first attempt reached the server.
+                // The statement may already have run on the server, so it is not sent again: the
+                // channel is rebuilt and logged in again for the next call, and the failure reported.
                 InicializaServer();
-                object[] p_arrReintento;
-                object[] p_arrOutReintento;
-                int iReturnReintento;
-                p_arrReintento = (object[])pDataIN;
-                iReturnReintento = com.EjecutarSQL(p_arrReintento, out p_arrOutReintento, out pStError);
-                pDataOUT = p_arrOutReintento;
-                return iReturnReintento;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (TimeoutException ex)
             {
                 InicializaServer();
-                object[] p_arrReintento;
-                object[] p_arrOutReintento;
-                int iReturnReintento;
-                p_arrReintento = (object[])pDataIN;
-                iReturnReintento = com.EjecutarSQL(p_arrReintento, out p_arrOutReintento, out pStError);
-                pDataOUT = p_arrOutReintento;
-                return iReturnReintento;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

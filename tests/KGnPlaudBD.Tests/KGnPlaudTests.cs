@@ -144,9 +144,18 @@ namespace KGnPlaudBD.Tests
                 string pStError;
                 object Params = null;
                 object OwnerData = null;
+                // Mono reports the dropped session as a timeout, as it does an answer lost after the
+                // server ran the call: a write is not sent again, and the next call finds the
+                // channel rebuilt and logged in.
                 ReiniciarServidor();
+                var sql = Assert.Throws<COMException>(() => kgnPlaud.EjecutarSQL(new object[] { "SELECT 1" }, out pDataOUT, out pStError));
+                Assert.Contains("El tiempo de inactividad ha sido superado", sql.Message);
                 Assert.Equal(1, kgnPlaud.EjecutarSQL(new object[] { "SELECT 1" }, out pDataOUT, out pStError));
                 Assert.Equal(new object[] { "SELECT 1" }, (object[])pDataOUT);
+
+                ReiniciarServidor();
+                int ErrorCount;
+                Assert.Throws<COMException>(() => kgnPlaud.AS_ApplyUpdates("dspReconexion", new byte[] { 1 }, 0, out ErrorCount, ref OwnerData));
 
                 ReiniciarServidor();
                 int RecsOut;
