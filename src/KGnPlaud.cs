@@ -17,7 +17,7 @@ namespace KGnPlaudBD
     public class KGnPlaud: IKGnPlaud, Midas.IAppServer, IDisposable
     {
         /// <summary>
-        /// Replaced on every reconnect. The old channel is not closed here.
+        /// Replaced on every reconnect. Set_Appserver aborts the old channel first.
         /// </summary>
         private IKGnPlaudWCF com;
         /// <summary>
@@ -567,6 +567,10 @@ namespace KGnPlaudBD
             g_valueA = valueA;
             g_valueB = valueB;
 
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             var client = new ServiceWrapper<IKGnPlaudWCF>(valueA, valueB);
             com = client.Channel;
         }
