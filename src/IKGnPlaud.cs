@@ -14,7 +14,7 @@ namespace KGnPlaudBD
         /// <summary>
         /// Must be called first: it creates the channel every other member uses.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStHost, string pStPuerto);
 
         #region "METODOS KACTUS"
 

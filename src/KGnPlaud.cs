@@ -34,11 +34,11 @@ namespace KGnPlaudBD
         private string g_Txterror;
 
         //Parametros de KactusDiscovery
-        private string g_valueA;
+        private string g_host;
         /// <summary>
         /// Endpoint values kept so InicializaServer can rebuild the channel with the same settings.
         /// </summary>
-        private string g_valueB;
+        private string g_puerto;
 
         #region "METODOS APPSERVER"
 
@@ -550,7 +550,7 @@ namespace KGnPlaudBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_puerto);
             // Recursion stops here. A transport failure inside ProgramLogin returns 0 instead of
             // calling back into InicializaServer.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -562,16 +562,16 @@ namespace KGnPlaudBD
         /// <summary>
         /// Stores the endpoint values before building the channel so later reconnects reuse them.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStHost, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = pStHost;
+            g_puerto = pStPuerto;
 
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            var client = new ServiceWrapper<IKGnPlaudWCF>(valueA, valueB);
+            var client = new ServiceWrapper<IKGnPlaudWCF>(pStHost, pStPuerto);
             com = client.Channel;
         }
 
