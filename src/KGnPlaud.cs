@@ -118,7 +118,7 @@ namespace KGnPlaudBD
             {
                 throw new COMException(f.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex1)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 oReturn = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref p_params, ref OwnerData);
@@ -162,7 +162,7 @@ namespace KGnPlaudBD
             {
                 throw new COMException(f.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex1)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 object oReturn;
@@ -192,7 +192,7 @@ namespace KGnPlaudBD
             {
                 throw new COMException(f.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex1)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 object oReturn;
@@ -221,7 +221,7 @@ namespace KGnPlaudBD
             {
                 throw new COMException(f.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex1)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 object oReturn;
@@ -250,7 +250,7 @@ namespace KGnPlaudBD
             {
                 throw new COMException(f.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex1)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 object oReturn;
