@@ -97,7 +97,7 @@ namespace KGnPlaudBD
             object[] p_params;
             // The service expects object[]. A single non-array value is wrapped, so a DBNull input
             // becomes new object[] { "" }.
-            if (Params is object[] && !((Params is DBNull)))
+            if (Params is object[])
             {
                 p_params = (object[])Params;
             }
@@ -141,7 +141,7 @@ namespace KGnPlaudBD
         public object AS_DataRequest(string ProviderName, object Data)
         {
             object[] p_params;
-            if (!((Data is DBNull)))
+            if (!(Data is DBNull))
             {
                 // A non-null value that is not an object[] throws InvalidCastException here,
                 // outside the try, so it reaches COM unconverted.
@@ -343,7 +343,7 @@ namespace KGnPlaudBD
         public int Generic(object pDataIN, out object pDataOUT)
         {
             object[] p_arr;
-            if ((pDataIN is DBNull))
+            if (pDataIN is DBNull)
             {
                 // DBNull is sent to the service as a one-element array holding "".
                 p_arr = new object[1];
