@@ -571,8 +571,7 @@ namespace KGnPlaudBD
             {
                 ((IClientChannel)com).Abort();
             }
-            var client = new ServiceWrapper<IKGnPlaudWCF>(pStHost, pStPuerto);
-            com = client.Channel;
+            com = new ServiceWrapper<IKGnPlaudWCF>(pStHost, pStPuerto).Channel;
         }
 
 
