@@ -384,8 +384,7 @@ namespace KGnPlaudBD
         {
             try
             {
-                DateTime dtReturn = com.BuscarFechaServidor();
-                return dtReturn;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException f)
             {
@@ -461,8 +460,7 @@ namespace KGnPlaudBD
             try
             {
                 object[] p_arr = (object[])pDataIN;
-                int iReturn = com.GenerarRMT(p_arr);
-                return iReturn;
+                return com.GenerarRMT(p_arr);
             }
             catch (FaultException f)
             {
